@@ -172,7 +172,7 @@ public class Level_Manager : MonoBehaviour
         previousIndex = RandomIndex;
         topGradient = Gradients[RandomIndex].topGradient;
         bottomGradient = Gradients[RandomIndex].bottomGradient;
-        rimColor = Gradients[defaultIndex].rimColor;
+        rimColor = Gradients[RandomIndex].rimColor;
     }
     #region Gradient Colors
     void GradientVertexCube(Transform tempTransform)

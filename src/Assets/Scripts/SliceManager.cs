@@ -187,6 +187,7 @@ public class SliceManager : MonoBehaviour
         cnt = 0;
         yPos = startYpos;
         moveX = UnityEngine.Random.Range(0f, 1f) > 0.5f ? true : false;
+        SliceMovement.center = Vector3.zero;
         for (int i = 0; i < slices.Count; i++)
         {
             slices[i].gameobject.SetActive(false);
@@ -195,6 +196,7 @@ public class SliceManager : MonoBehaviour
     public void ReviveAnimation()
     {
         LoseSlice.gameObject.SetActive(false);
+        SliceMovement.center = Vector3.zero;
         uimanager.gameOver_Gui.thisPanel.SetActive(false);
         uimanager.game_Gui.thisPanel.SetActive(true);
         uimanager.game_Gui.thisCanvasGroup.alpha = 1;
