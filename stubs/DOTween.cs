@@ -1,5 +1,5 @@
 // Stand-in for DOTween (DG.Tweening): tweens of a transform's position and scale that move with
-// game time each frame along their ease curve, stepped by the engine stand-in after the coroutines.
+// game time each frame along their ease curve, stepped by the engine stand-in after Update.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -43,7 +43,7 @@ namespace DG.Tweening
             foreach (Tween tween in running.ToArray())
             {
                 tween.elapsed += deltaTime;
-                int cycle = (int)(tween.elapsed / tween.duration);
+                int cycle = (int)((tween.elapsed + 0.00001f) / tween.duration);
                 bool done = tween.loops >= 0 && cycle >= tween.loops;
                 float t = done ? 1f : tween.elapsed / tween.duration - cycle;
                 if (done ? tween.loops % 2 == 0 : cycle % 2 == 1)

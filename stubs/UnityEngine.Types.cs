@@ -283,7 +283,7 @@ namespace UnityEngine
 
         public void Play()
         {
-            Debug.Log("Particles: " + name + " plays " + bursts.Length + " burst(s)");
+            Debug.Log("Particles: " + name + (bursts.Length > 0 ? ", bursts " + bursts.Length : ""));
         }
     }
 }

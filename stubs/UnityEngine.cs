@@ -446,7 +446,7 @@ namespace UnityEngine
             }
         }
 
-        // One frame: Start before a component's first Update, Update, coroutines, tweens.
+        // One frame: Start before a component's first Update, Update, tweens (as DOTween's own Update), coroutines.
         public static void Step(float deltaTime)
         {
             frame++;
@@ -461,11 +461,11 @@ namespace UnityEngine
             {
                 behaviour.Call("Update");
             }
+            DG.Tweening.Tween.Step(deltaTime);
             foreach (MonoBehaviour behaviour in active.Where(b => b.gameObject.activeInHierarchy))
             {
                 behaviour.StepCoroutines(deltaTime);
             }
-            DG.Tweening.Tween.Step(deltaTime);
             Input.keys.Clear();
             Input.buttons.Clear();
             if (Application.quitting)

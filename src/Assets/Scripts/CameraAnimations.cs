@@ -42,7 +42,7 @@ public class CameraAnimations : MonoBehaviour
         }
     }
 
-    //widens the camera until the bottom of the stack (target) is in view, then the game over screen
+    //widens the camera until it rests with the bottom of the stack (target) in view, then the game over screen
     public void CheckTargetVisible()
     {
         StopCoroutine("CheckTargetVisible_CR");
@@ -51,9 +51,14 @@ public class CameraAnimations : MonoBehaviour
 
     private IEnumerator CheckTargetVisible_CR()
     {
-        while (targetCamera.transform.position.y - targetCamera.orthographicSize > target.position.y)
+        float height = float.NaN;
+        while (targetCamera.transform.position.y - targetCamera.orthographicSize > target.position.y || targetCamera.transform.position.y != height)
         {
-            targetCamera.orthographicSize += zoomOutSpeed * Time.deltaTime;
+            height = targetCamera.transform.position.y;
+            if (height - targetCamera.orthographicSize > target.position.y)
+            {
+                targetCamera.orthographicSize += zoomOutSpeed * Time.deltaTime;
+            }
             yield return null;
         }
         ui_Manager.OpenGameOver();
