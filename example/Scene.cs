@@ -100,7 +100,7 @@ public class Scene
         cameraAnimations.target = level.Base;
         cameraAnimations.startSize = 14;
         cameraAnimations.targetSize = 9;
-        cameraAnimations.zoomOutSpeed = 12;
+        cameraAnimations.zoomOutSpeed = 30;
         cameraAnimations.targetCamera.orthographicSize = cameraAnimations.startSize;
 
         // Slices

@@ -19,9 +19,10 @@ namespace UnityEngine
             GameObject source = original as GameObject ?? (original as Component).gameObject;
             var copies = new Dictionary<Object, Object>();
             Copy(source, copies);
+            // references inside the copied object point at the copies; events start without listeners
             foreach (Component component in copies.Values.OfType<Component>())
             {
-                foreach (FieldInfo field in AllFields(component.GetType()))
+                foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
                 {
                     object value = field.GetValue(component);
                     if (value is Object reference && copies.TryGetValue(reference, out Object mapped))
@@ -68,7 +69,6 @@ namespace UnityEngine
                     transform.children = new List<Transform>();
                     transform.parent = null;
                     copy.transform = transform;
-                    transform.localPosition = component.transform.position;
                 }
                 copy.components.Add(clone);
                 copies[component] = clone;
@@ -83,17 +83,6 @@ namespace UnityEngine
         public static T[] FindObjectsOfType<T>() where T : Object
         {
             return Engine.all.Where(go => go.activeInHierarchy).SelectMany(go => go.components.OfType<T>()).ToArray();
-        }
-
-        static IEnumerable<FieldInfo> AllFields(Type type)
-        {
-            for (; type != null; type = type.BaseType)
-            {
-                foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    yield return field;
-                }
-            }
         }
     }
 
@@ -117,7 +106,6 @@ namespace UnityEngine
             }
         }
 
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return active; } }
         public bool activeInHierarchy { get { return active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 
@@ -191,7 +179,6 @@ namespace UnityEngine
         public GameObject gameObject;
         public Transform transform { get { return gameObject.transform; } }
         public new string name { get { return gameObject.name; } set { gameObject.name = value; } }
-        public string tag { get { return gameObject.tag; } }
 
         public T GetComponent<T>()
         {
@@ -282,10 +269,6 @@ namespace UnityEngine
         public Vector2 size;
     }
 
-    public class Behaviour : Component
-    {
-    }
-
     public class Coroutine
     {
         internal string method;
@@ -294,11 +277,7 @@ namespace UnityEngine
         internal int frame;
     }
 
-    public class YieldInstruction
-    {
-    }
-
-    public class WaitForSeconds : YieldInstruction
+    public class WaitForSeconds
     {
         internal float seconds;
 
@@ -308,7 +287,7 @@ namespace UnityEngine
         }
     }
 
-    public class MonoBehaviour : Behaviour
+    public class MonoBehaviour : Component
     {
         internal List<Coroutine> coroutines = new List<Coroutine>();
         internal bool awoken;

@@ -27,6 +27,7 @@ public class GameTests : IDisposable
         {
             Engine.Unload();
         }
+        File.Delete(PlayerPrefs.file);
     }
 
     void Launch(App_Stores store)

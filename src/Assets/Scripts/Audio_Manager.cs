@@ -13,14 +13,7 @@ public class Audio_Manager : MonoBehaviour
 
     private void Start()
     {
-        if (PlayerPrefs_Settings.LoadSoundSetUp())
-        {
-            SetAudioListernerVolume(1f);
-        }
-        else
-        {
-            SetAudioListernerVolume(0f);
-        }
+        SetAudioListernerVolume(PlayerPrefs_Settings.LoadSoundSetUp() ? 1f : 0f);
     }
 
     public void SetAudioListernerVolume(float volume)

@@ -39,13 +39,6 @@ public static class PlayerPrefs_Saves
 
     public static void SaveCanShowAds(bool canShow)
     {
-        if (canShow)
-        {
-            PlayerPrefs.SetInt(CanShowAdsKey, 1);
-        }
-        else
-        {
-            PlayerPrefs.SetInt(CanShowAdsKey, 0);
-        }
+        PlayerPrefs.SetInt(CanShowAdsKey, canShow ? 1 : 0);
     }
 }

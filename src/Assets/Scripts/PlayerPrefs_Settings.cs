@@ -12,14 +12,7 @@ public static class PlayerPrefs_Settings
 
     public static void SaveSoundSetUp(bool status)
     {
-        if (status)
-        {
-            PlayerPrefs.SetInt(SoundKey, 1);
-        }
-        else
-        {
-            PlayerPrefs.SetInt(SoundKey, 0);
-        }
+        PlayerPrefs.SetInt(SoundKey, status ? 1 : 0);
     }
 
     public static bool LoadShowRatePopUp()
@@ -29,13 +22,6 @@ public static class PlayerPrefs_Settings
 
     public static void SaveCanShowRatePopUp(bool status)
     {
-        if (status)
-        {
-            PlayerPrefs.SetInt(RatePopUpKey, 1);
-        }
-        else
-        {
-            PlayerPrefs.SetInt(RatePopUpKey, 0);
-        }
+        PlayerPrefs.SetInt(RatePopUpKey, status ? 1 : 0);
     }
 }
