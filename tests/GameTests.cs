@@ -318,6 +318,13 @@ public class GameTests : IDisposable
         scene.Back();
         scene.Wait(1);
         Assert.True(Shown("Main_Gui") && !Shown("Shop_Gui"));
+        Play();
+        scene.Back();
+        GameOver();
+        scene.Back();
+        Assert.True(Engine.loaded);
+        Assert.True(scene.Click("menu_Btn"));
+        scene.Wait(1);
         scene.Back();
         Assert.False(Engine.loaded);
     }

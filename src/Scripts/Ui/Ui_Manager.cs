@@ -353,6 +353,7 @@ public class Ui_Manager : MonoBehaviour
 
     private IEnumerator StartGame_CR()
     {
+        SetWhichGuiIsOpen(WhichGuiIsOpen.Game_Gui);
 
         main_Gui.thisCanvasGroup.interactable = false;
         float t = 0f;
@@ -868,6 +869,7 @@ public class Ui_Manager : MonoBehaviour
 
         animation_Gui.thisPanel.SetActive(false);
         ResetAdButtons();
+        SetWhichGuiIsOpen(WhichGuiIsOpen.CanQuit);
     }
 
     public void Revive()
