@@ -102,7 +102,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job1_Launch_LeavesTheMainMenuWithTheSavedPlayerAndTheDefaultGradient()
+    public void Launch_LeavesTheMainMenuWithTheSavedPlayerAndTheDefaultGradient()
     {
         Assert.True(Shown("Main_Gui"));
         Assert.False(Shown("Loading_Gui") || Shown("Game_Gui") || Shown("Shop_Gui"));
@@ -118,7 +118,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job2_Play_ShowsTheGameAtTheGameSizeAndMovesTheFirstSlice()
+    public void Play_ShowsTheGameAtTheGameSizeAndMovesTheFirstSlice()
     {
         Play();
         Assert.True(Shown("Game_Gui") && !Shown("Main_Gui"));
@@ -129,7 +129,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job3_Stack_KeepsThePartOverTheStackAndCountsTheScore()
+    public void Stack_KeepsThePartOverTheStackAndCountsTheScore()
     {
         Play();
         float speed = scene.sliceManager.speed;
@@ -147,10 +147,12 @@ public class GameTests : IDisposable
         }
         Assert.True(scene.camera.transform.position.y > 8f);
         Assert.Equal("4", Text("Game_Gui", "score_Txt"));
+        // the run of perfects is kept across runs until a miss, so this run ends as every run does
+        GameOver();
     }
 
     [Fact]
-    public void Job4_Perfect_SnapsWinsAConsumableAndCountsTheRunOfPerfects()
+    public void Perfect_SnapsWinsAConsumableAndCountsTheRunOfPerfects()
     {
         Play();
         Perfect();
@@ -166,7 +168,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job5_GameOver_SavesTheBestScoreWidensTheCameraAndShowsTheScreen()
+    public void GameOver_SavesTheBestScoreWidensTheCameraAndShowsTheScreen()
     {
         Play();
         for (int i = 0; i < 6; i++)
@@ -210,7 +212,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job6_Restart_StartsANewRunWithANewGradient()
+    public void Restart_StartsANewRunWithANewGradient()
     {
         Play();
         for (int i = 0; i < 2; i++)
@@ -231,7 +233,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job7_Menu_GoesBackToTheMainMenuSize()
+    public void Menu_GoesBackToTheMainMenuSize()
     {
         Play();
         GameOver();
@@ -242,7 +244,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job8_Revive_RecentersTheStackAndPlaysOnOnce()
+    public void Revive_RecentersTheStackAndPlaysOnOnce()
     {
         Play();
         Cut_Both_Axes();
@@ -258,12 +260,13 @@ public class GameTests : IDisposable
         Assert.Equal("3", Text("Game_Gui", "score_Txt"));
         Perfect();
         Assert.Equal("4", Text("Game_Gui", "score_Txt"));
+        // the run of perfects is kept across runs until a miss, so this run ends as every run does
         GameOver();
         Assert.False(scene.Click("revive_Btn"));
     }
 
     [Fact]
-    public void Job9_EarnConsumables_AddsTheRewardOnce()
+    public void EarnConsumables_AddsTheRewardOnce()
     {
         Play();
         Perfect();
@@ -276,7 +279,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job10_Shop_BuysWithEnoughSelectsAndKeepsItAfterARestart()
+    public void Shop_BuysWithEnoughSelectsAndKeepsItAfterARestart()
     {
         PlayerPrefs_Saves.SaveConsumables(60);
         Assert.True(scene.Click("shop_Btn"));
@@ -304,7 +307,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job11And16_TutorialAndBackKey()
+    public void TutorialAndBackKey()
     {
         Assert.True(scene.Click("tutorial_Btn"));
         Assert.True(Shown("Tutorial_Gui"));
@@ -330,7 +333,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job12_Sound_SwitchesTheListenerAndStaysOffAfterARestart()
+    public void Sound_SwitchesTheListenerAndStaysOffAfterARestart()
     {
         Assert.True(scene.Click("sound_Toggle"));
         Assert.Equal(0f, AudioListener.volume);
@@ -343,7 +346,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job13_NoAds_GoogleAnswersUnpaidOtherStoresComingSoon()
+    public void NoAds_GoogleAnswersUnpaidOtherStoresComingSoon()
     {
         Assert.True(scene.Click("noAds_Btn"));
         Assert.Contains("not paid", output.ToString());
@@ -373,7 +376,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job14And15_LeaderboardAndRate()
+    public void LeaderboardAndRate()
     {
         Play();
         Perfect();
@@ -387,7 +390,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job17_AdminDevice_PrintsTheIdAndGrantsNothingHere()
+    public void AdminDevice_PrintsTheIdAndGrantsNothingHere()
     {
         Assert.Contains("YOUR ID IS " + SystemInfo.deviceUniqueIdentifier, output.ToString());
         Assert.Equal(0, PlayerPrefs_Saves.LoadConsumables());
