@@ -141,8 +141,8 @@ public class Level_Manager : MonoBehaviour
             GameObject TempWave = Instantiate(TargetPrefab);
             float radius = 5.8f;
             float angle = i * (360) / count;
-            float x = (float)(radius * Mathf.Sin(angle * Mathf.PI / 180.0f));
-            float z = (float)(radius * Mathf.Cos(angle * Mathf.PI / 180.0f));
+            float x = radius * Mathf.Sin(angle * Mathf.PI / 180.0f);
+            float z = radius * Mathf.Cos(angle * Mathf.PI / 180.0f);
             TempWave.transform.SetParent(ParentWave.transform);
             TempWave.transform.position = new Vector3(x, 0, z) + Vector3.zero;
             TempWave.name = TargetPrefab.name;

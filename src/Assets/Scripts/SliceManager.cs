@@ -58,7 +58,7 @@ public class SliceManager : MonoBehaviour
     {
         for (int i = 0; i < startingSlices; i++)
         {
-            GameObject tempGameObject = Instantiate(slice, instPos, Quaternion.identity) as GameObject;
+            GameObject tempGameObject = Instantiate(slice, instPos, Quaternion.identity);
             tempGameObject.transform.parent = sliceParent;
             tempGameObject.SetActive(false);
             slices.Add(new CustomSlice(tempGameObject));
@@ -166,7 +166,7 @@ public class SliceManager : MonoBehaviour
                 return slices[i];
             }
         }
-        GameObject tempGameObject = Instantiate(slice, instPos, Quaternion.identity) as GameObject;
+        GameObject tempGameObject = Instantiate(slice, instPos, Quaternion.identity);
         tempGameObject.transform.parent = sliceParent;
         slices.Add(new CustomSlice(tempGameObject));
         return slices[slices.Count - 1];
