@@ -82,7 +82,7 @@ public class Scene
         level.Floor.GetComponent<MeshFilter>().mesh = new Mesh { name = "Quad", vertices = new Vector3[4] };
         level.DiamondParticle = Make("DiamondParticle", null, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
         level.PerfectParticles = new ParticleSystem[3];
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < level.PerfectParticles.Length; i++)
         {
             level.PerfectParticles[i] = Make("PerfectParticle" + i, null, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
             level.PerfectParticles[i].gameObject.SetActive(false);
