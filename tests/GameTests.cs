@@ -260,7 +260,6 @@ public class GameTests : IDisposable
         Assert.Equal("3", Text("Game_Gui", "score_Txt"));
         Perfect();
         Assert.Equal("4", Text("Game_Gui", "score_Txt"));
-        // the run of perfects is kept across runs until a miss, so this run ends as every run does
         GameOver();
         Assert.False(scene.Click("revive_Btn"));
     }
